@@ -32,7 +32,7 @@ namespace Index_Your_Hardware_Service.Tests
   <Win32_LoggedOnUser><Antecedent>\\.\root\cimv2:Win32_Account.Domain=""CORP"",Name=""ana""</Antecedent><Dependent>\\.\root\cimv2:Win32_LogonSession.LogonId=""7""</Dependent></Win32_LoggedOnUser>
   <Win32_LoggedOnUser><Antecedent>\\.\root\cimv2:Win32_Account.Domain=""CORP"",Name=""ex""</Antecedent><Dependent>\\.\root\cimv2:Win32_LogonSession.LogonId=""8""</Dependent></Win32_LoggedOnUser>
 </WMI>";
-    public const string FechaInstalacion = "<InstallDate>20220110093000.000000+000</InstallDate>";
+    public const string FechaInstalacion = "<InstallDate>20220110120000.000000+000</InstallDate>";
 
     public static readonly string Bin = AppDomain.CurrentDomain.BaseDirectory;
     public static readonly string Equipo = Environment.MachineName.ToUpper();

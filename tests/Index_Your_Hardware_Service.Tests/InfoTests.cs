@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using Index_Your_Hardware_Service.Client;
 using Xunit;
@@ -12,7 +13,7 @@ namespace Index_Your_Hardware_Service.Tests
   {
     public InfoTests()
     {
-      Environment.SetEnvironmentVariable("WMI_REPOSITORY", Corrida.EscribirRepositorio(System.IO.Path.GetTempPath(), Corrida.FechaInstalacion));
+      Environment.SetEnvironmentVariable("WMI_REPOSITORY", Corrida.EscribirRepositorio(Path.Combine(Path.GetTempPath(), "iyhs-info"), Corrida.FechaInstalacion));
     }
 
     [Fact]
