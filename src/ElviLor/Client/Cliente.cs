@@ -350,10 +350,7 @@ namespace ElviLor.Client
         // such as <MONITORS /> in the report.
         rootNode.AppendChild(monitors); // Agrega el nodo MONITORS a rootnode
 
-        MonitorInfo[] monitorInfo;
-        monitorInfo = Info.GetMonitors();
-
-        foreach (MonitorInfo monitor in monitorInfo)
+        foreach (MonitorInfo monitor in Info.GetMonitors())
         {
           XmlNode monitori = xmlDoc.CreateElement("MONITOR");
           monitors.AppendChild(monitori);
