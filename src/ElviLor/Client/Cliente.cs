@@ -355,15 +355,15 @@ namespace ElviLor.Client
           XmlNode monitori = xmlDoc.CreateElement("MONITOR");
           monitors.AppendChild(monitori);
 
-          XmlNode monitor1 = xmlDoc.CreateElement("NAME");  //Nodo: NAME
+          XmlNode monitorInfo = xmlDoc.CreateElement("NAME");  //Nodo: NAME
           // The "{0} " format adds a trailing space. NAME and SERIAL of monitors, and several
           // other fields below, reach the receiver with it.
-          monitor1.InnerText = string.Format("{0} ", monitor.Name);
-          monitori.AppendChild(monitor1);
+          monitorInfo.InnerText = string.Format("{0} ", monitor.Name);
+          monitori.AppendChild(monitorInfo);
 
-          monitor1 = xmlDoc.CreateElement("SERIAL");  //Nodo: SERIAL
-          monitor1.InnerText = string.Format("{0} ", monitor.SerialNumber);
-          monitori.AppendChild(monitor1);
+          monitorInfo = xmlDoc.CreateElement("SERIAL");  //Nodo: SERIAL
+          monitorInfo.InnerText = string.Format("{0} ", monitor.SerialNumber);
+          monitori.AppendChild(monitorInfo);
         }
 
         /*Guarda en memoria el nodo PRINTERS de nivel 1*/
